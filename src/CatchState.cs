@@ -75,7 +75,7 @@ public class CatchState : PlayerState
 		if (projectileBehavior.isStone())
 		{
             StoneBehavior sb = (StoneBehavior) projectileBehavior;
-            sb.target.transform.position = sb.CalcLandingPos(m_references.Transform, m_references.Transform.rotation.eulerAngles);
+            sb.target.transform.position = sb.CalcLandingPos(m_references.Transform, m_references.Transform.rotation.eulerAngles, 1);
         }
         
         return this;
