@@ -314,7 +314,7 @@ public class BossBehaviour : MonoBehaviour
         float angle = Mathf.Atan2(inverseTransform.y, inverseTransform.x) * Mathf.Rad2Deg - 90 - rb.rotation;
         float direction = 1;
         var rotating = true;
-        angle = angle + 360;
+        angle = angle % 360 + 360;
         angle %= 360;
         if (angle > 360 - targetDeadzoneAngle || angle < targetDeadzoneAngle)
         {
