@@ -1,0 +1,39 @@
+// Test helpers: boot a scene that the example builds, advance frames, read the game's private state.
+using System.Reflection;
+using Stubs;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+static class Game
+{
+    public const int Menu = 0, Lobby = 1, Match = 2, Win = 3, Lose = 4;
+
+    public static void Boot(int scene)
+    {
+        Random.InitState(7);
+        Scenes.Register();
+        Host.Boot(scene);
+    }
+
+    public static void Frames(int count = 1)
+    {
+        for (int i = 0; i < count; i++)
+            Host.Frame();
+    }
+
+    public static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
+
+    public static T[] FindAll<T>() where T : Object => Object.FindObjectsOfType<T>();
+
+    public static T Get<T>(object target, string field)
+    {
+        for (var type = target.GetType(); ; type = type.BaseType)
+        {
+            var info = type.GetField(field, BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            if (info != null)
+                return (T)info.GetValue(target);
+        }
+    }
+}
