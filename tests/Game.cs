@@ -40,7 +40,7 @@ static class Game
     public static void Touch(Component receiver, GameObject other, string message = "OnTriggerEnter2D") =>
         receiver.gameObject.SendMessage(message, other.GetComponent<Collider2D>());
 
-    public static T Get<T>(object target, string field)
+    public static T Get<T>(this object target, string field)
     {
         for (var type = target.GetType(); ; type = type.BaseType)
         {
