@@ -32,7 +32,7 @@ namespace City
         {
             foreach (var damageEvent in m_sortedEvents)
             {
-                if (!m_handledEvents.Contains(damageEvent) && damageEvent.PercentageHealth <= percentage)
+                if (!m_handledEvents.Contains(damageEvent) && percentage <= damageEvent.PercentageHealth)
                 {
                     damageEvent.Events?.Invoke();;
                     m_handledEvents.Add(damageEvent);
