@@ -25,6 +25,7 @@ public static class Scenes
         new Material { name = "Red" }, new Material { name = "Blue" }, new Material { name = "Green" }, new Material { name = "Yellow" }
     };
     static readonly Material s_solid = new Material { name = "Solid" };
+    static readonly AudioClip s_menuTheme = Clip("MenuTheme", 120), s_battleTheme = Clip("BattleTheme", 120);
 
     public static void Register() => Host.RegisterScenes(("MainMenu", MenuScene), ("Lobby", LobbyScene), ("MainGame", MatchScene),
         ("WinningScreen", () => EndScreen<WinningScreen>()), ("LoosingScreen", () => EndScreen<LoosingScreen>()));
@@ -37,7 +38,7 @@ public static class Scenes
         Obj("Quit", canvas.transform);
         var events = Obj("EventSystem").AddComponent<EventSystem>();
         events.gameObject.AddComponent<MenuNavigation>().Set("eventSystem", events).Set("selected", play);
-        Music("MenuTheme");
+        Music(s_menuTheme);
     }
 
     public static void LobbyScene()
@@ -61,7 +62,7 @@ public static class Scenes
         camera.AddComponent<Camera>();
         camera.AddComponent<AudioListener>();
         Sounds();
-        Music("BattleTheme");
+        Music(s_battleTheme);
         var slider = Obj("CityHealth", Obj("Canvas").transform).AddComponent<Slider>();
         var score = Obj("Score").AddComponent<ScoreSetter>();
         var city = new CityConfig
@@ -230,10 +231,10 @@ public static class Scenes
             Obj("PlayerHit" + i, hits.transform).AddComponent<AudioSource>().clip = Clip("PlayerHit" + i, 0.5f);
     }
 
-    static void Music(string clip)
+    static void Music(AudioClip clip)
     {
         var music = Obj("BGM");
-        music.AddComponent<AudioSource>().clip = Clip(clip, 120);
+        music.AddComponent<AudioSource>().clip = clip;
         music.AddComponent<BGM>().Set("enableMusic", true);
     }
 
