@@ -10,19 +10,12 @@ using Xunit;
 
 public class CityScoreTests
 {
-    static CityRoot Start()
-    {
-        Game.Boot(Game.Match, 0);
-        Game.Frames(1);
-        return Game.Find<CityRoot>();
-    }
-
     static bool[] Playing(string effect) => Game.FindAll<ParticleSystem>().Where(p => p.name == effect).Select(p => p.isPlaying).ToArray();
 
     [Fact]
     public void EachDamageEventFiresOnceAtItsThresholdAndZeroHpLoses()
     {
-        var city = Start();
+        var city = Game.StartMatch<CityRoot>();
         var slider = city.Get<Slider>("m_slider");
         Assert.Equal(0f, slider.value);
         city.DoDamage();
@@ -48,7 +41,7 @@ public class CityScoreTests
     [Fact]
     public void PartsRegisterAtStartCatchUpAndLeaveOnDestroy()
     {
-        var city = Start();
+        var city = Game.StartMatch<CityRoot>();
         var parts = city.Get<List<CityPartDamage>>("m_currentCityParts");
         Assert.Equal(5, parts.Count);
         city.DoDamage();
@@ -66,7 +59,7 @@ public class CityScoreTests
     [Fact]
     public void TilesScrollByCitySpeedAndOnePastTheCutoffIsReplacedAtTheTop()
     {
-        Start();
+        Game.StartMatch<CityRoot>();
         var scrolling = Game.Find<CityScrolling>();
         var tiles = scrolling.Get<List<CityTuple>>("_activeTiles");
         var first = tiles[0].cityTile;
@@ -87,7 +80,7 @@ public class CityScoreTests
     public void GameFinishedRecordsTheScoreAndTheWinningScreenShowsIt()
     {
         ScoreData.TimePassed = 99;
-        var city = Start();
+        var city = Game.StartMatch<CityRoot>();
         Assert.Equal(0f, ScoreData.TimePassed);
         Game.Find<BossBehaviour>().OnBossHit(25);
         city.DoDamage();

@@ -27,6 +27,14 @@ static class Game
             Host.Frame();
     }
 
+    // The match with player 0, after its first frame.
+    public static T StartMatch<T>() where T : Object
+    {
+        Boot(Match, 0);
+        Frames(1);
+        return Find<T>();
+    }
+
     public static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
 
     public static T[] FindAll<T>() where T : Object => Object.FindObjectsOfType<T>();

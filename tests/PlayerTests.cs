@@ -7,12 +7,7 @@ using Xunit;
 
 public class PlayerTests
 {
-    static PlayerController Start()
-    {
-        Game.Boot(Game.Match, 0);
-        Game.Frames(1);
-        return Game.Player(0);
-    }
+    static PlayerController Start() => Game.StartMatch<PlayerController>();
 
     static GameObject Rocket(float x, float y, float angle = 0) => Game.Spawn(Game.Find<BossBehaviour>().bulletPrefab, x, y, angle);
 

@@ -6,19 +6,12 @@ using Xunit;
 
 public class SoundTests
 {
-    static SFX Start()
-    {
-        Game.Boot(Game.Match, 0);
-        Game.Frames(1);
-        return Game.Find<SFX>();
-    }
-
     static AudioSource Source(string name) => Game.FindAll<AudioSource>().Single(s => s.name == name);
 
     [Fact]
     public void PlayGlobalAndAtPositionPlayTheCategorysSourceThereAsAOneShot()
     {
-        Start();
+        Game.StartMatch<SFX>();
         var source = Source("BOMB_Hit_City");
         SFX.PlayGlobal(SFXCategory.BOMB_Hit_City);
         Assert.Same(source.clip, AudioSource.Played.Last());
@@ -43,7 +36,7 @@ public class SoundTests
     [Fact]
     public void ABusySourceIsPassedOverForAnIdleOneAndWhenAllAreBusyOneIsReused()
     {
-        Start();
+        Game.StartMatch<SFX>();
         SFX.PlayGlobal(SFXCategory.PC_Get_Hit_B_Weak);
         SFX.PlayGlobal(SFXCategory.PC_Get_Hit_B_Medium);
         Assert.True(Source("PlayerHit1").isPlaying && Source("PlayerHit2").isPlaying);
@@ -65,7 +58,7 @@ public class SoundTests
     [Fact]
     public void SpecificSoundsCategoryStopsTheDebugKeyAndAnimationEvents()
     {
-        var sfx = Start();
+        var sfx = Game.StartMatch<SFX>();
         var (hit1, hit2) = (Source("PlayerHit1"), Source("PlayerHit2"));
         sfx.PlaySpecificSFX(SFXCategory.PC_Get_Hit_B_Weak, "PlayerHit2", new Vector3(3, 0));
         Assert.True(hit2.isPlaying && !hit1.isPlaying && hit2.transform.position == new Vector3(3, 0));
