@@ -93,7 +93,8 @@ namespace UnityEngine
         {
             if (!isKinematic)
                 velocity += m_force / mass * dt;
-            position = m_movePosition ?? position + velocity * dt;
+            if (m_movePosition != null || velocity != Vector2.zero)
+                position = m_movePosition ?? position + velocity * dt;
             if (m_moveRotation is float angle)
                 rotation = angle;
             (m_force, m_movePosition, m_moveRotation) = (Vector2.zero, null, null);
