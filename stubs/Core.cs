@@ -64,14 +64,15 @@ namespace UnityEngine
             return copy;
         }
 
-        // What Unity's serialization copies: every field of the engine's own components, and the
-        // serialized fields (public or [SerializeField]) of the game's scripts.
+        // What Unity's serialization copies: enabled, the settings (public fields) of the engine's own
+        // components, and the serialized fields (public or [SerializeField]) of the game's scripts.
+        // Runtime state stays as a new component starts it.
         static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
         {
             bool engine = from.GetType().Assembly == typeof(Object).Assembly;
             for (var type = from.GetType(); type != typeof(Component); type = type.BaseType)
                 foreach (var field in type.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                    if (engine || type == typeof(Behaviour) || IsSerialized(field))
+                    if (type == typeof(Behaviour) || (engine ? field.IsPublic : IsSerialized(field)))
                         field.SetValue(to, Copy(field.GetValue(from), map));
         }
 
@@ -106,7 +107,9 @@ namespace UnityEngine
                     return newList;
             }
             var type = value.GetType();
-            if (type.IsPrimitive || type.IsEnum || !type.IsValueType && (type.Attributes & TypeAttributes.Serializable) == 0)
+            // Classes are copied only when serializable and not the framework's own (a Dictionary is shared).
+            if (type.IsPrimitive || type.IsEnum
+                || !type.IsValueType && ((type.Attributes & TypeAttributes.Serializable) == 0 || type.Assembly == typeof(object).Assembly))
                 return value;
             var copy = RuntimeHelpers.GetUninitializedObject(type);
             for (var t = type; t != null; t = t.BaseType)
