@@ -227,7 +227,6 @@ namespace UnityEngine
     public class AnimationClip : Object
     {
         public AnimationEvent[] events = new AnimationEvent[0];
-        public float length => events.Length == 0 ? 0f : events.Max(e => e.time);
     }
 
     // A trigger plays the controller's clip of that name; clips play side by side, and each event
@@ -237,13 +236,13 @@ namespace UnityEngine
         public Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
         public List<string> triggered = new List<string>();
         readonly Dictionary<string, bool> m_bools = new Dictionary<string, bool>();
-        readonly List<(AnimationClip clip, float start, int next)> m_playing = new List<(AnimationClip, float, int)>();
+        readonly List<(AnimationEvent[] events, float start, int next)> m_playing = new List<(AnimationEvent[], float, int)>();
 
         public void SetTrigger(string name)
         {
             triggered.Add(name);
             if (clips.TryGetValue(name, out var clip))
-                m_playing.Add((clip, Time.time, 0));
+                m_playing.Add((clip.events.OrderBy(e => e.time).ToArray(), Time.time, 0));
         }
 
         public void SetBool(string name, bool value) => m_bools[name] = value;
@@ -253,13 +252,12 @@ namespace UnityEngine
         {
             for (int i = 0; i < m_playing.Count; i++)
             {
-                var (clip, start, next) = m_playing[i];
-                var events = clip.events.OrderBy(e => e.time).ToArray();
+                var (events, start, next) = m_playing[i];
                 for (; next < events.Length && events[next].time <= Time.time - start; next++)
                     gameObject.SendMessage(events[next].functionName, events[next].stringParameter ?? (object)events[next].intParameter);
-                m_playing[i] = (clip, start, next);
+                m_playing[i] = (events, start, next);
             }
-            m_playing.RemoveAll(p => p.next >= p.clip.events.Length);
+            m_playing.RemoveAll(p => p.next >= p.events.Length);
         }
     }
 
