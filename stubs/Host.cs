@@ -130,7 +130,8 @@ namespace Stubs
         // Pending Starts first, then the message to every live, started behaviour.
         static void Broadcast(string message)
         {
-            for (var fresh = Behaviours().Where(b => !b.m_started).ToList(); fresh.Count > 0; fresh = Behaviours().Where(b => !b.m_started).ToList())
+            List<Behaviour> fresh;
+            while ((fresh = Behaviours().Where(b => !b.m_started).ToList()).Count > 0)
                 foreach (var b in fresh.Where(b => !b.m_started && Live(b)))
                 {
                     b.m_started = true;
