@@ -92,7 +92,7 @@ namespace Stubs
             for (s_fixedTime += deltaTime; s_fixedTime >= Time.fixedDeltaTime - 1e-5f; s_fixedTime -= Time.fixedDeltaTime)
             {
                 Broadcast("FixedUpdate");
-                foreach (var body in Object.FindObjectsOfType<Rigidbody2D>().Where(b => !Pending(b.gameObject)))
+                foreach (var body in Object.FindObjectsOfType<Rigidbody2D>())
                     body.Step(Time.fixedDeltaTime);
             }
             Time.deltaTime = deltaTime;
@@ -123,9 +123,7 @@ namespace Stubs
             }
         }
 
-        static bool Pending(GameObject g) => g.m_pending || g.transform.parent != null && Pending(g.transform.parent.gameObject);
-
-        static bool Live(Behaviour b) => b && b.m_awoken && b.enabled && !b.m_pending && b.gameObject.InScene && b.gameObject.activeInHierarchy && !Pending(b.gameObject);
+        static bool Live(Behaviour b) => b && b.m_awoken && b.enabled && b.gameObject.InScene && b.gameObject.activeInHierarchy;
 
         // Pending Starts first, then the message to every live, started behaviour.
         static void Broadcast(string message)
