@@ -141,10 +141,7 @@ public class SFX : MonoBehaviour
 			{
 				if (!sfxDict.ContainsKey(tag))
 				{
-					// A new tag stores this very list object, so new tags from one collection
-					// share one list; whatever is later added under one of them shows up under all
-					// of them.
-					sfxDict.Add(tag, sources);
+					sfxDict.Add(tag, new List<AudioSource>(sources));
 				}
 				else
 				{

@@ -45,6 +45,21 @@ public class SoundTests
     }
 
     [Fact]
+    public void ACollectionSharingATagAddsItsSourcesToThatCategoryAlone()
+    {
+        Game.Boot(Game.Match, 0);
+        var kick = new GameObject("Kick");
+        kick.transform.parent = Game.Find<SFX>().transform;
+        kick.AddComponent<AudioSourceCollection>();
+        kick.AddComponent<TaggedSFXCollection>().Set("categoryTags", new[] { SFXCategory.PC_Get_Hit_B_Weak });
+        kick.AddComponent<AudioSource>().clip = new AudioClip { name = "Kick" };
+        Game.Frames(1);
+        for (int i = 0; i < 3; i++)
+            SFX.PlayGlobal(SFXCategory.PC_Get_Hit_B_Medium);
+        Assert.DoesNotContain(AudioSource.Played, c => c.name == "Kick");
+    }
+
+    [Fact]
     public void ADisabledSourceIsNotRegistered()
     {
         Game.Boot(Game.Match, 0);
