@@ -255,11 +255,13 @@ public class StoneBehavior : MonoBehaviour, IProjectileBehavior
 
     public void StoneLanding()
     {
+        _events[0] = true;
         _col.enabled = true;
     }
 
     public void StoneLanded()
     {
+        _events[1] = true;
         // Unity destroys the marker only at the end of the frame, so its transform can still be
         // read below.
         Destroy(target);

@@ -1,6 +1,7 @@
 using System.Linq;
 using City;
 using Projectiles;
+using Stubs;
 using UnityEngine;
 using Xunit;
 
@@ -69,9 +70,9 @@ public class ProjectileTests
         Game.Frames(100);
         Assert.True(collider.enabled);
         Assert.True(stone.transform.localScale.x > 1);
-        Game.Frames(25);
+        Game.Frames(23);
         Assert.Equal(-3f, stone.transform.position.y, 1);
-        Game.Frames(1);
+        Host.Frame(0.1f);
 
         Assert.True(stone == null && marker == null);
         Assert.Equal(0.8f, Game.Find<CityRoot>().GetHealthPercentage());
