@@ -140,6 +140,7 @@ public class StoneBehavior : MonoBehaviour, IProjectileBehavior
         // Rotates so that transform.right points along direction, matching the movement in
         // FixedUpdate.
         transform.Rotate(Vector3.forward, Vector2.SignedAngle(Vector2.right, direction));
+        target.transform.position = CalcLandingPos();
         MoveTarget();
         _grabbed = false;
     }

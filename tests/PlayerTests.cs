@@ -149,7 +149,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void AimingACaughtStoneMovesItsLandingMarkerAlongTheFacing()
+    public void AimingAndThrowingACaughtStoneMovesItsLandingMarkerAlongTheFacing()
     {
         var player = Start();
         var stone = Game.Spawn(Game.Find<BossBehaviour>().bombPrefab, -2, -3, 180).GetComponent<StoneBehavior>();
@@ -161,6 +161,10 @@ public class PlayerTests
         var toMarker = stone.target.transform.position - player.transform.position;
         Assert.Equal(90f, Vector2.SignedAngle(Vector2.right, toMarker), 0);
         Assert.Equal(5f, toMarker.magnitude, 2);
+
+        Host.Pad(0);
+        Game.Frames(1);
+        Assert.True((stone.transform.position + Vector3.up * 5 - stone.target.transform.position).magnitude < 0.01f);
     }
 
     [Fact]
