@@ -163,12 +163,19 @@ public static class Scenes
         return player;
     }
 
+    // A kinematic, drawn prefab tagged as a projectile, which players can catch.
+    static GameObject Projectile(string name)
+    {
+        var projectile = Host.Prefab(name);
+        projectile.tag = "Projectile";
+        projectile.AddComponent<Rigidbody2D>().isKinematic = true;
+        projectile.AddComponent<SpriteRenderer>();
+        return projectile;
+    }
+
     public static GameObject Rocket()
     {
-        var rocket = Host.Prefab("Rocket");
-        rocket.tag = "Projectile";
-        rocket.AddComponent<Rigidbody2D>().isKinematic = true;
-        rocket.AddComponent<SpriteRenderer>();
+        var rocket = Projectile("Rocket");
         rocket.AddComponent<RocketBehavior>().Set("_col", rocket.AddComponent<Collider2D>())
             .Set("m_particleSystem", Particles("Trail", rocket.transform, true)).rocketConfig = new RocketConfig
         {
@@ -180,10 +187,7 @@ public static class Scenes
 
     public static GameObject Stone()
     {
-        var stone = Host.Prefab("Stone");
-        stone.tag = "Projectile";
-        stone.AddComponent<Rigidbody2D>().isKinematic = true;
-        stone.AddComponent<SpriteRenderer>();
+        var stone = Projectile("Stone");
         var behaviour = stone.AddComponent<StoneBehavior>().Set("_col", stone.AddComponent<Collider2D>());
         behaviour.stoneConfig = new StoneConfig { stunDuration = 1, damageDealt = 10, playerHoldTime = 2, throwDistMult = 4, throwSpeedMult = 2, hitboxDelay = 0.8f };
         behaviour.movementCurve = Curve(1, 1);
