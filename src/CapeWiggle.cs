@@ -10,7 +10,7 @@ public class CapeWiggle: MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        startRot = playerRB.transform.eulerAngles.z; ;
+        startRot = playerRB.transform.eulerAngles.z;
     }
 
     // Update is called once per frame

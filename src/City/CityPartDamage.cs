@@ -34,7 +34,7 @@ namespace City
             {
                 if (!m_handledEvents.Contains(damageEvent) && percentage <= damageEvent.PercentageHealth)
                 {
-                    damageEvent.Events?.Invoke();;
+                    damageEvent.Events?.Invoke();
                     m_handledEvents.Add(damageEvent);
                 }
             }
