@@ -440,8 +440,7 @@ public class BossBehaviour : MonoBehaviour
     }
     public void ShootBomb()
     {
-        Transform bombSpawnLocal = bombSpawn;
-        var bomb = Instantiate(bombPrefab, bombSpawnLocal.position, Quaternion.identity);
+        var bomb = Instantiate(bombPrefab, bombSpawn.position, Quaternion.identity);
         bomb.transform.rotation = Quaternion.identity;
         bomb.transform.Rotate(Vector3.forward,Vector2.SignedAngle(Vector2.right, bombSpawn.forward) );
     }

@@ -175,8 +175,7 @@ public class StoneBehavior : MonoBehaviour, IProjectileBehavior
         // multipliers 1, 0.02 s steps: 0.5 * 0.01 / 0.004 = 1.25 units.
         _dist = IntegrateCurve(movementCurve, 0f, 1f, 10) * 0.01 * stoneConfig.throwDistMult * edgeFactor /
                 (Time.fixedDeltaTime * stoneConfig.throwSpeedMult * 0.2);
-        var pos = transform;
-        return pos.position + pos.right * (float) _dist;
+        return transform.position + transform.right * (float) _dist;
     }
 
     public Vector3 CalcLandingPos(Transform t, Vector3 direction, double mult)

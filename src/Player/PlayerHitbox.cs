@@ -18,8 +18,7 @@ namespace Player
                     projectileBehavior.OnPlayerHit(gameObject);
                     if (!projectileBehavior.isStone())
                     {
-                        var stun = projectileBehavior.getStunDuration();
-                        m_playerController.CurrentState.GetReferencesHolder().StunDuration = stun;
+                        m_playerController.CurrentState.GetReferencesHolder().StunDuration = projectileBehavior.getStunDuration();
                         m_playerController.ForceSwapState(new StunnedState(m_playerController.CurrentState.GetReferencesHolder()));
                         Destroy(other.gameObject);
                     }
@@ -37,8 +36,7 @@ namespace Player
                     projectileBehavior.OnPlayerHit(gameObject);
                     if (!projectileBehavior.isStone())
                     {
-                        var stun = projectileBehavior.getStunDuration();
-                        m_playerController.CurrentState.GetReferencesHolder().StunDuration = stun;
+                        m_playerController.CurrentState.GetReferencesHolder().StunDuration = projectileBehavior.getStunDuration();
                         m_playerController.ForceSwapState(new StunnedState(m_playerController.CurrentState.GetReferencesHolder()));
                         Destroy(other.gameObject);
                     }
