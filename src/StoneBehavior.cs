@@ -304,7 +304,7 @@ public class StoneBehavior : MonoBehaviour, IProjectileBehavior
     //Math
 
     /// <summary>
-    /// Midpoint integration of an animation curve.
+    /// Trapezoidal integration of an animation curve.
     /// </summary>
     /// <param name="curve">The animation curve that will be integrated over</param>
     /// <param name="startTime">The start time of the calculation</param>
