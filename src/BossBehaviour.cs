@@ -29,7 +29,7 @@ public class BossBehaviour : MonoBehaviour
         MoveAndRotate
     }
 
-    private float rotationdDirection = 1;
+    private float rotationDirection = 1;
     
 
     public BossConfig bossConfig;
@@ -310,8 +310,8 @@ public class BossBehaviour : MonoBehaviour
 
     public bool RotateToTarget(Transform targetTransform)
     {
-        Vector3 inverseTransform = targetTransform.position - gameObject.transform.position;
-        float angle = Mathf.Atan2(inverseTransform.y, inverseTransform.x) * Mathf.Rad2Deg - 90 - rb.rotation;
+        Vector3 toTarget = targetTransform.position - gameObject.transform.position;
+        float angle = Mathf.Atan2(toTarget.y, toTarget.x) * Mathf.Rad2Deg - 90 - rb.rotation;
         float direction = 1;
         var rotating = true;
         angle = angle % 360 + 360;
@@ -366,12 +366,12 @@ public class BossBehaviour : MonoBehaviour
     
     private void IdleRotate()
     {
-        rb.MoveRotation(rb.rotation + bossConfig.rotationSpeed * Time.fixedDeltaTime * rotationdDirection);
+        rb.MoveRotation(rb.rotation + bossConfig.rotationSpeed * Time.fixedDeltaTime * rotationDirection);
         rotatingTime -= Time.deltaTime;
         if (rotatingTime <= 0)
         {
             rotatingTime = bossConfig.rotationChange.RandomValue;
-            if (UnityEngine.Random.Range(0f, 1f) > 0.5f) rotationdDirection *= -1;
+            if (UnityEngine.Random.Range(0f, 1f) > 0.5f) rotationDirection *= -1;
             
             ChangeIdle(false);
         }

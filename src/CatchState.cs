@@ -90,8 +90,8 @@ public class CatchState : PlayerState
         m_references.PlayerAnimator.SetTrigger("Catch");
         m_references.ImpactEffect.GetComponent<ParticleSystem>().Play();
 
-        Vector3 inverseTransform = m_catchedProjectile.transform.position - m_references.Transform.position;
-        float angle = Vector3.SignedAngle(Vector2.right, inverseTransform, Vector3.forward);
+        Vector3 toProjectile = m_catchedProjectile.transform.position - m_references.Transform.position;
+        float angle = Vector3.SignedAngle(Vector2.right, toProjectile, Vector3.forward);
         m_references.Rigidbody2D.MoveRotation(angle);
 
         m_holdTime = 0.0f;
@@ -104,7 +104,7 @@ public class CatchState : PlayerState
         m_catchedProjectile.transform.localPosition = Vector3.zero;
         m_catchedProjectile.transform.localRotation = Quaternion.identity;
 
-        m_target = inverseTransform;
+        m_target = toProjectile;
     }
 
     public override void OnStateExit(PlayerInput.PlayerInputInfo input)

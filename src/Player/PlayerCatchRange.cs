@@ -13,9 +13,9 @@ namespace Player
         private void FixedUpdate()
         {
             if (m_nearestObject == null || m_playerController.CurrentState.GetType() == typeof(CatchState)) return;
-            var getVectorToPlayer = m_nearestObject.transform.position - transform.position;
-            var getAngleToPlayer = Vector3.SignedAngle(Vector2.right, getVectorToPlayer, Vector3.forward);
-            m_rigidbody2D.MoveRotation(getAngleToPlayer);
+            var vectorToObject = m_nearestObject.transform.position - transform.position;
+            var angleToObject = Vector3.SignedAngle(Vector2.right, vectorToObject, Vector3.forward);
+            m_rigidbody2D.MoveRotation(angleToObject);
         }
 
         private void OnTriggerEnter2D(Collider2D other)
